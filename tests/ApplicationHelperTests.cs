@@ -20,27 +20,29 @@ namespace HelperDLL.Tests
             string longItem = new string('W', 80);
             var helper = new ApplicationHelper();
 
-            var combo = new ComboBox { Width = 40, DropDownWidth = 40 };
-            combo.Items.AddRange(new object[] { "a", longItem });
-            helper.AdjustComboBoxDropDownListWidth(combo);
-            Assert.True(combo.DropDownWidth > 40);
+            using (var combo = new ComboBox { Width = 40, DropDownWidth = 40 })
+            using (var strip = new ToolStripComboBox())
+            using (var shortCombo = new ComboBox { Width = 200, DropDownWidth = 200 })
+            using (var text = new TextBox { Width = 40 })
+            {
+                combo.Items.AddRange(new object[] { "a", longItem });
+                helper.AdjustComboBoxDropDownListWidth(combo);
+                Assert.True(combo.DropDownWidth > 40);
 
-            var strip = new ToolStripComboBox();
-            strip.ComboBox.Width = 40;
-            strip.ComboBox.DropDownWidth = 40;
-            strip.Items.Add(longItem);
-            helper.AdjustComboBoxDropDownListWidth(strip);
-            Assert.True(strip.DropDownWidth > 40);
+                strip.ComboBox.Width = 40;
+                strip.ComboBox.DropDownWidth = 40;
+                strip.Items.Add(longItem);
+                helper.AdjustComboBoxDropDownListWidth(strip);
+                Assert.True(strip.DropDownWidth > 40);
 
-            var shortCombo = new ComboBox { Width = 200, DropDownWidth = 200 };
-            shortCombo.Items.Add("a");
-            helper.AdjustComboBoxDropDownListWidth(shortCombo);
-            Assert.Equal(200, shortCombo.DropDownWidth);
+                shortCombo.Items.Add("a");
+                helper.AdjustComboBoxDropDownListWidth(shortCombo);
+                Assert.Equal(200, shortCombo.DropDownWidth);
 
-            var text = new TextBox { Width = 40 };
-            helper.AdjustComboBoxDropDownListWidth(text);
-            helper.AdjustComboBoxDropDownListWidth(null);
-            Assert.Equal(40, text.Width);
+                helper.AdjustComboBoxDropDownListWidth(text);
+                helper.AdjustComboBoxDropDownListWidth(null);
+                Assert.Equal(40, text.Width);
+            }
         }
 
         [Fact]
