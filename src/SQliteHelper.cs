@@ -67,14 +67,14 @@ namespace HelperDLL
             dbConnection = new SQLiteConnection();
             dbConnectionstr = new SQLiteConnectionStringBuilder();
             dbConnectionstr.DataSource = path;
-            // The connection string is set and opened only when a password is given. With a null
-            // or empty password the connection is left closed and without a data source.
+            // The password is set only when one is given; with a null or empty password the plain
+            // file at path is opened.
             if (!string.IsNullOrEmpty(password))
             {
                 dbConnectionstr.Password = password;
-                dbConnection.ConnectionString = dbConnectionstr.ToString();
-                dbConnection.Open();
             }
+            dbConnection.ConnectionString = dbConnectionstr.ToString();
+            dbConnection.Open();
         }
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace HelperDLL
             try
             {
                 SQLiteCommand passwordcommand = new SQLiteCommand(dbConnection);
-                passwordcommand.CommandText = "PRAGMA key = ''";
+                passwordcommand.CommandText = "PRAGMA rekey = ''";
                 try
                 {
                     passwordcommand.ExecuteNonQuery();
@@ -1429,9 +1429,9 @@ namespace HelperDLL
             string sql_6 = "drop table temp_table";
 
             // These statements run one by one in a fixed order: create the temp table, copy the
-            // kept columns into it, drop the original, copy back, and drop the temp table. None of
-            // them run inside a transaction or a try block, so any step that throws stops the
-            // sequence and leaves the state as it was at that point.
+            // kept columns into it, drop the original, create it again with Table_Add, copy back,
+            // and drop the temp table. None of them run inside a transaction, so any step that
+            // throws stops the sequence and leaves the state as it was at that point.
             SQLiteCommand readadddate1 = new SQLiteCommand(sql_1, dbConnection);
             using (readadddate1)
             {
@@ -1449,17 +1449,6 @@ namespace HelperDLL
                 readadddate3.ExecuteNonQuery();
             }
 
-            SQLiteCommand readadddate4 = new SQLiteCommand(sql_4, dbConnection);
-            using (readadddate4)
-            {
-                readadddate4.ExecuteNonQuery();
-            }
-
-            SQLiteCommand readadddate5 = new SQLiteCommand(sql_6, dbConnection);
-            using (readadddate5)
-            {
-                readadddate5.ExecuteNonQuery();
-            }
             try
             {
                 // The return value is taken from Table_Add, which creates the table under its
@@ -1471,6 +1460,17 @@ namespace HelperDLL
                 success = false;
             }
 
+            SQLiteCommand readadddate4 = new SQLiteCommand(sql_4, dbConnection);
+            using (readadddate4)
+            {
+                readadddate4.ExecuteNonQuery();
+            }
+
+            SQLiteCommand readadddate5 = new SQLiteCommand(sql_6, dbConnection);
+            using (readadddate5)
+            {
+                readadddate5.ExecuteNonQuery();
+            }
             return success;
         }
     }
