@@ -36,6 +36,7 @@ namespace HelperDLL
                     Color cl;
 
                     if ((cmdstring == "循环跳转") || (cmdstring == "Loop and jump") ||
+                        (cmdstring == "延时跳转") || (cmdstring == "Delay and jump") ||
                         (cmdstring == "读写参数") || (cmdstring == "SAP") ||
                         (cmdstring == "条件选择") || (cmdstring == "COMP") ||
                         (cmdstring == "跳转") || (cmdstring == "JC") ||
@@ -85,13 +86,13 @@ namespace HelperDLL
                 {
                     DGV.Rows[j].Cells[2].ReadOnly = true; DGV.Rows[j].Cells[2].Style.BackColor = Color.LightGray; DGV.Rows[j].Cells[2].Value = null;
                     DGV.Rows[j].Cells[3].ReadOnly = true; DGV.Rows[j].Cells[3].Style.BackColor = Color.LightGray; DGV.Rows[j].Cells[3].Value = null;
+                    state = 1;
                 }
                 else
                 {
-                    // With the rules above this branch is reached only after state has become 1,
-                    // so it never sets state itself.
+                    // This branch is reached only after the empty-row branch above has set state
+                    // to 1, so it never sets state itself.
                     DGV.Rows[j].Cells[0].Value = "";
-                    state = 1;
                 }
             }
         }
@@ -805,11 +806,12 @@ namespace HelperDLL
                 else
                 {
                     // The low 4 bits pick the condition name and bit 4 inverts the circle mark.
-                    // Codes 0 and 1 are rejected, and code 12 maps to an empty prefix.
+                    // Codes 0 to 12 are valid, code 12 maps to an empty prefix, and 13 to 15 are
+                    // rejected.
                     int opc = (nVal1 & 0x0f);
                     int toneg = (nVal1 >> 4) & 0x01;
                     // The jump target must be a row from 0 to 63.
-                    if (opc < 2 || opc >= lm.Length || (nVal2 > 63 || nVal2 < 0))
+                    if (opc >= lm.Length || (nVal2 > 63 || nVal2 < 0))
                     {
                         state = 1; //ERROR
                     }

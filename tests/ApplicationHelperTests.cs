@@ -6,6 +6,7 @@ using Xunit;
 
 namespace HelperDLL.Tests
 {
+    [Collection("WinForms")]
     public class ApplicationHelperTests
     {
         [Fact]
