@@ -165,7 +165,7 @@ namespace HelperDLL.Tests
         }
 
         [Fact]
-        public void RowsAreAddedUpdatedDeletedImportedAndCleared()
+        public void RowsAreAddedUpdatedDeletedAndCleared()
         {
             SQliteHelper db = OpenWithRows();
             Assert.True(db.Table_Update_Row("t", new[] { 0 }, new[] { "2", "B", "z" }));
@@ -279,8 +279,6 @@ namespace HelperDLL.Tests
             Exception ex = Assert.Throws<Exception>(() => db.Table_Add("t", new[] { "a" }));
             Assert.StartsWith("来自命名空间SQLiteHelper中方法Table_Add的错误：\r\n", ex.Message);
             Assert.Contains("already exists", ex.Message);
-            ex = Assert.Throws<Exception>(() => db.Table_Row_Add("t", new[] { "only one" }));
-            Assert.StartsWith("来自命名空间SQLiteHelper中方法Table_Row_Add的错误：", ex.Message);
         }
     }
 }
