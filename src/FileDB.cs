@@ -34,21 +34,25 @@ namespace HelperDLL
                 int passwordLength = Math.Min(bdbfilepassword.Length, 16);
                 Array.Copy(bdbfilepassword, keyArray, passwordLength);
                 string outputFileInner = outputFile;
-                FileStream fsOutput = new FileStream(outputFileInner, FileMode.Create);
-                RijndaelManaged rmCrypto = new RijndaelManaged();
-                ICryptoTransform encryptor = rmCrypto.CreateEncryptor(keyArray, keyArray);
-                CryptoStream Encryptstream = new CryptoStream(fsOutput, encryptor, CryptoStreamMode.Write);
+                using (FileStream fsOutput = new FileStream(outputFileInner, FileMode.Create))
+                {
+                    RijndaelManaged rmCrypto = new RijndaelManaged();
+                    ICryptoTransform encryptor = rmCrypto.CreateEncryptor(keyArray, keyArray);
+                    CryptoStream Encryptstream = new CryptoStream(fsOutput, encryptor, CryptoStreamMode.Write);
 
-                // 读取并加密文件内容
-                FileStream fsInput = new FileStream(inputFile, FileMode.Open);
-                int data;
-                while ((data = fsInput.ReadByte()) != -1)
-                    Encryptstream.WriteByte((byte)data);
+                    // 读取并加密文件内容
+                    using (FileStream fsInput = new FileStream(inputFile, FileMode.Open))
+                    {
+                        int data;
+                        while ((data = fsInput.ReadByte()) != -1)
+                            Encryptstream.WriteByte((byte)data);
 
-                // 关闭所有资源
-                fsInput.Close();
-                Encryptstream.Close();
-                fsOutput.Close();
+                        // 关闭所有资源
+                        fsInput.Close();
+                        Encryptstream.Close();
+                        fsOutput.Close();
+                    }
+                }
             }
             catch (Exception ex)
             {
@@ -73,19 +77,23 @@ namespace HelperDLL
                 Array.Copy(bdbfilepassword, keyArray, Math.Min(bdbfilepassword.Length, 16));
 
                 // 读取并解密文件内容
-                FileStream fsInput =new System.IO.FileStream (inputFile, FileMode.Open);
-                RijndaelManaged rmCrypto = new RijndaelManaged();
-                ICryptoTransform decryptor = rmCrypto.CreateDecryptor(keyArray, keyArray);
-                CryptoStream Encryptstream = new CryptoStream(fsInput, decryptor, CryptoStreamMode.Read);
-                FileStream fsOutput = new System.IO.FileStream(outputFile, FileMode.Create);
-                int data;
-                while ((data = Encryptstream.ReadByte()) != -1)
-                    fsOutput.WriteByte((byte)data);
+                using (FileStream fsInput =new System.IO.FileStream (inputFile, FileMode.Open))
+                {
+                    RijndaelManaged rmCrypto = new RijndaelManaged();
+                    ICryptoTransform decryptor = rmCrypto.CreateDecryptor(keyArray, keyArray);
+                    CryptoStream Encryptstream = new CryptoStream(fsInput, decryptor, CryptoStreamMode.Read);
+                    using (FileStream fsOutput = new System.IO.FileStream(outputFile, FileMode.Create))
+                    {
+                        int data;
+                        while ((data = Encryptstream.ReadByte()) != -1)
+                            fsOutput.WriteByte((byte)data);
 
-                // 关闭所有资源
-                fsOutput.Close();
-                Encryptstream.Close();
-                fsInput.Close();
+                        // 关闭所有资源
+                        fsOutput.Close();
+                        Encryptstream.Close();
+                        fsInput.Close();
+                    }
+                }
             }
             catch (Exception)
             {
@@ -119,7 +127,7 @@ namespace HelperDLL
         {
             try
             {
-                System.IO.File.Create(filePath);
+                System.IO.File.Create(filePath).Close();
             }
             catch (Exception)
             {

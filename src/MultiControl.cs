@@ -1104,6 +1104,11 @@ namespace HelperDLL
                     }
                 }
             }
+            else if ((strCmd == "延时跳转") || (strCmd == "Delay and jump"))
+            {
+                // 功能列存放该指令的功能字节，保留原值
+                value += dgvr.Cells[4].Value;
+            }
             else if ((strCmd == "减速停止") || (strCmd == "Stop"))
             {
                 value += "STOP";

@@ -31,8 +31,8 @@ namespace HelperDLL
         /// </summary>
         public bool connectionState
         {
-            // Throws if CloseConnection has already set the connection to null.
-            get { return dbConnection.State == System.Data.ConnectionState.Open; }
+            // False once CloseConnection has set the connection to null.
+            get { return dbConnection != null && dbConnection.State == System.Data.ConnectionState.Open; }
         }
 
         /// <summary>
@@ -848,7 +848,8 @@ namespace HelperDLL
                 SQLiteCommand sqlalter = new SQLiteCommand(sql, dbConnection);
                 using (sqlalter)
                 {
-                    success = (sqlalter.ExecuteNonQuery() > 0);
+                    // A schema statement changes no rows, so returning without an exception counts as success.
+                    success = (sqlalter.ExecuteNonQuery() >= 0);
                 }
             }
             catch (Exception ex)
@@ -878,7 +879,8 @@ namespace HelperDLL
                 SQLiteCommand sqladdcol = new SQLiteCommand(addcolumn, dbConnection);
                 using (sqladdcol)
                 {
-                    success = sqladdcol.ExecuteNonQuery() > 0;
+                    // A schema statement changes no rows, so returning without an exception counts as success.
+                    success = sqladdcol.ExecuteNonQuery() >= 0;
                 }
             }
             catch (Exception ex)

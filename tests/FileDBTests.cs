@@ -61,6 +61,7 @@ namespace HelperDLL.Tests
         {
             FileDB.FileCreate(P("new.db"));
             Assert.True(File.Exists(P("new.db")));
+            File.WriteAllText(P("new.db"), "x");
             FileDB.FileDelete(P("new.db"));
             Assert.False(File.Exists(P("new.db")));
             Exception ex = Assert.Throws<Exception>(() => FileDB.FileCreate(P("missing/dir/x.db")));

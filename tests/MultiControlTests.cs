@@ -100,6 +100,8 @@ namespace HelperDLL.Tests
             Assert.Equal(new[] { "1", name("Stop"), null, null, null }, Row(10));
             Assert.Null(grid.Rows[11].Cells[1].Value);
 
+            foreach (DataGridViewRow r in grid.Rows) mc.FunctionalExplanation(r);
+            Assert.Equal("3", grid.Rows[2].Cells[4].Value);
             List<object> saved = mc.InverseAnalysis(grid);
             Assert.Equal(Device.Length, (int)saved[1]);
             Assert.Equal(Table(Device), (ushort[])saved[0]);

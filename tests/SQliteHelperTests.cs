@@ -146,6 +146,13 @@ namespace HelperDLL.Tests
             Assert.Equal(new[] { "k", "v", "w", "extra" }, db.Query_Table_Columns("renamed"));
             Assert.True(db.Table_Delect("renamed"));
             Assert.False(db.Exist_Whether_Not("renamed"));
+
+            // 新连接上还没有改动过行时，改表名和加列也报告成功
+            SQliteHelper fresh = Open("r.db", "");
+            fresh.Table_Add("r", new[] { "a" });
+            Assert.True(fresh.Table_Update_Name("r", "r2"));
+            Assert.True(fresh.Table_Column_Add("r2", "b"));
+            Assert.Equal(new[] { "a", "b" }, fresh.Query_Table_Columns("r2"));
         }
 
         [Fact]
