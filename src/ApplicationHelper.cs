@@ -148,14 +148,12 @@ namespace HelperDLL
         {
             string ExePath = Application.ExecutablePath;
             Configuration setting = ConfigurationManager.OpenExeConfiguration(ExePath);  //该方法获取得到Configurations对象    
-            string t;
             string[] Get_keys = setting.AppSettings.Settings.AllKeys;
-            foreach (string temp in Get_keys)
+            foreach (string key in Get_keys)
             {
-                t = temp;
-                if (t == keyName)
+                if (key == keyName)
                 {
-                    setting.AppSettings.Settings.Remove(t);
+                    setting.AppSettings.Settings.Remove(key);
                 }
             }
             setting.AppSettings.Settings.Add(keyName, keyValue);

@@ -13,7 +13,7 @@ namespace HelperDLL
         private static string dbfilepassword = "<db-file-password>";
         public static string  DBFilePassword
         {
-            get {return dbfilepassword;;}
+            get {return dbfilepassword;}
             set { dbfilepassword = value; }
         }
 
@@ -33,8 +33,7 @@ namespace HelperDLL
                 byte[] keyArray = new byte[16];
                 int passwordLength = Math.Min(bdbfilepassword.Length, 16);
                 Array.Copy(bdbfilepassword, keyArray, passwordLength);
-                string outputFileInner = outputFile;
-                using (FileStream fsOutput = new FileStream(outputFileInner, FileMode.Create))
+                using (FileStream fsOutput = new FileStream(outputFile, FileMode.Create))
                 {
                     RijndaelManaged rmCrypto = new RijndaelManaged();
                     ICryptoTransform encryptor = rmCrypto.CreateEncryptor(keyArray, keyArray);
