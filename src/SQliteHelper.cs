@@ -233,10 +233,10 @@ namespace HelperDLL
                     }
                 }
                 // data添加数据表
-                SQLiteCommand sqlnoe = new SQLiteCommand(data, dbConnection);
-                using (sqlnoe)
+                SQLiteCommand sqlcreate = new SQLiteCommand(data, dbConnection);
+                using (sqlcreate)
                 {
-                    sqlnoe.ExecuteNonQuery();
+                    sqlcreate.ExecuteNonQuery();
                     success = true;
                 }
             }
@@ -301,10 +301,10 @@ namespace HelperDLL
             bool success = false;
             try
             {
-                string sqldelPop = "Drop table " + QuoteIdentifier(tablename);
-                using (SQLiteCommand delPops = new SQLiteCommand(sqldelPop, dbConnection))
+                string sqldrop = "Drop table " + QuoteIdentifier(tablename);
+                using (SQLiteCommand droptable = new SQLiteCommand(sqldrop, dbConnection))
                 {
-                    delPops.ExecuteNonQuery();
+                    droptable.ExecuteNonQuery();
                 }
                 success = true;
             }
@@ -450,13 +450,13 @@ namespace HelperDLL
                 // returns false before any SQL runs.
                 for (int i = 0; i < columns.Length; i++)
                 {
-                    int row = 0;
+                    int matchcount = 0;
                     for (int j = 0; j < listColumns.Count; j++)
                     {
                         if (listColumns[j] == columns[i])
-                            row++;
+                            matchcount++;
                     }
-                    if (row != 1)
+                    if (matchcount != 1)
                         return false;//如果列标头不存在或者相同列标头不止一个的话 返回false
                 }
 
@@ -602,9 +602,9 @@ namespace HelperDLL
                 StringBuilder _SqlStr = new StringBuilder();
                 // Deletes all rows but keeps the table and its columns.
                 _SqlStr.AppendFormat("DELETE FROM {0}", QuoteIdentifier(TableName));
-                using (SQLiteCommand dbCommand = new SQLiteCommand(_SqlStr.ToString(), dbConnection))
+                using (SQLiteCommand deletecommand = new SQLiteCommand(_SqlStr.ToString(), dbConnection))
                 {
-                    dbCommand.ExecuteNonQuery();
+                    deletecommand.ExecuteNonQuery();
                     return true;
                 }
             }
@@ -705,11 +705,11 @@ namespace HelperDLL
             int index = 0;
             try
             {
-                List<string> allColons = Query_Table_Columns(tablename);
-                for (int i = 0; i < allColons.Count; i++)
+                List<string> allColumns = Query_Table_Columns(tablename);
+                for (int i = 0; i < allColumns.Count; i++)
                 {
                     // The name comparison is exact and case-sensitive.
-                    if (allColons[i] == colname)
+                    if (allColumns[i] == colname)
                     {
                         index = i;
                         break;
@@ -812,12 +812,12 @@ namespace HelperDLL
                     //训练数据表中数据生成相应数据数组
                     for (int i = 0; i < num; i++)
                     {
-                        string[] Column = new string[listColumn.Count];
+                        string[] rowValues = new string[listColumn.Count];
                         for (int j = 0; j < listColumn.Count; j++)
                         {
-                            Column[j] = ds.Tables[0].Rows[i][listColumn[j]].ToString();
+                            rowValues[j] = ds.Tables[0].Rows[i][listColumn[j]].ToString();
                         }
-                        ListTable.Add(Column);
+                        ListTable.Add(rowValues);
                     }
                 }
             }
@@ -1134,12 +1134,12 @@ namespace HelperDLL
             {
                 //得到旧的该位置上的值
                 string[] str = Query_Row_Column_Value(tablename, keyname, keyvalue, colname);
-                string doldstring = "";
+                string newstring = "";
 
                 //更新数据库中对应的Cells值
                 if (separator.Length == 0)
                 {
-                    doldstring = str[0].Replace(value, "");
+                    newstring = str[0].Replace(value, "");
                 }
                 else if (separator.Length == 1)
                 {
@@ -1151,9 +1151,9 @@ namespace HelperDLL
                     for (int i = 0; i < sentences.Length; i++)
                     {
                         if (sentences[i] != value)
-                            doldstring += sentences[i] + separator[0];
+                            newstring += sentences[i] + separator[0];
                     }
-                    doldstring = doldstring.Trim(separator[0]);
+                    newstring = newstring.Trim(separator[0]);
                 }
                 else
                 {
@@ -1165,7 +1165,7 @@ namespace HelperDLL
                 SQLiteCommand updatesql = new SQLiteCommand(sql, dbConnection);
                 using (updatesql)
                 {
-                    updatesql.Parameters.AddWithValue("@value", doldstring ?? "");
+                    updatesql.Parameters.AddWithValue("@value", newstring ?? "");
                     updatesql.Parameters.AddWithValue("@keyvalue", keyvalue ?? "");
                     return updatesql.ExecuteNonQuery() > 0;
                 }
@@ -1198,13 +1198,13 @@ namespace HelperDLL
             {
                 //得到旧的该位置上的值
                 string[] str = Query_Row_Column_Value(tablename, keyname, keyvalue, colname);
-                string doldstring = "";
+                string newstring = "";
 
                 //更新数据库中对应的Cells值
                 if (separator.Length == 0)
                 {
                     // With no separator, every substring occurrence of oldvalue is replaced.
-                    doldstring = str[0].Replace(oldvalue, newvalue);
+                    newstring = str[0].Replace(oldvalue, newvalue);
                 }
                 else if (separator.Length == 1)
                 {
@@ -1214,11 +1214,11 @@ namespace HelperDLL
                     for (int i = 0; i < sentences.Length; i++)
                     {
                         if (sentences[i] != oldvalue)
-                            doldstring += sentences[i] + separator[0];
+                            newstring += sentences[i] + separator[0];
                         else
-                            doldstring += newvalue + separator[0];
+                            newstring += newvalue + separator[0];
                     }
-                    doldstring = doldstring.Trim(separator[0]);
+                    newstring = newstring.Trim(separator[0]);
                 }
                 else
                 {
@@ -1228,7 +1228,7 @@ namespace HelperDLL
                 SQLiteCommand updatesql = new SQLiteCommand(sql, dbConnection);
                 using (updatesql)
                 {
-                    updatesql.Parameters.AddWithValue("@value", doldstring ?? "");
+                    updatesql.Parameters.AddWithValue("@value", newstring ?? "");
                     updatesql.Parameters.AddWithValue("@keyvalue", keyvalue ?? "");
                     return updatesql.ExecuteNonQuery() > 0;
                 }
@@ -1360,7 +1360,6 @@ namespace HelperDLL
             {
                 throw new Exception("未实例化一个SQLiteConnection类");
             }
-            int row_num = 0;
             try
             {
                 // Loads every row just to count them.
@@ -1369,8 +1368,7 @@ namespace HelperDLL
                 {
                     DataSet ds = new DataSet();
                     dataadapter.Fill(ds);
-                    row_num = ds.Tables[0].Rows.Count;
-                    return row_num;
+                    return ds.Tables[0].Rows.Count;
                 }
             }
             catch
@@ -1416,39 +1414,39 @@ namespace HelperDLL
 
             }
 
-            string sql_5 = "";
+            string columnlist = "";
             for (int i = 0; i < keepColumns.Count; i++)
             {
                 if (i != keepColumns.Count - 1)
-                    sql_5 = sql_5 + QuoteIdentifier(keepColumns[i]) + ",";
+                    columnlist = columnlist + QuoteIdentifier(keepColumns[i]) + ",";
                 else
-                    sql_5 += QuoteIdentifier(keepColumns[i]);
+                    columnlist += QuoteIdentifier(keepColumns[i]);
             }
 
-            string sql_2 = "insert into temp_table(" + sql_5 + ") select " + sql_5 + " from " + QuoteIdentifier(tablename);
+            string sql_2 = "insert into temp_table(" + columnlist + ") select " + columnlist + " from " + QuoteIdentifier(tablename);
             string sql_3 = "drop table " + QuoteIdentifier(tablename);
-            string sql_4 = "insert into " + QuoteIdentifier(tablename) + " (" + sql_5 + ") select " + sql_5 + " from temp_table";
-            string sql_6 = "drop table temp_table";
+            string sql_4 = "insert into " + QuoteIdentifier(tablename) + " (" + columnlist + ") select " + columnlist + " from temp_table";
+            string sql_5 = "drop table temp_table";
 
             // These statements run one by one in a fixed order: create the temp table, copy the
             // kept columns into it, drop the original, create it again with Table_Add, copy back,
             // and drop the temp table. None of them run inside a transaction, so any step that
             // throws stops the sequence and leaves the state as it was at that point.
-            SQLiteCommand readadddate1 = new SQLiteCommand(sql_1, dbConnection);
-            using (readadddate1)
+            SQLiteCommand command1 = new SQLiteCommand(sql_1, dbConnection);
+            using (command1)
             {
-                readadddate1.ExecuteNonQuery();
+                command1.ExecuteNonQuery();
             }
-            SQLiteCommand readadddate2 = new SQLiteCommand(sql_2, dbConnection);
-            using (readadddate2)
+            SQLiteCommand command2 = new SQLiteCommand(sql_2, dbConnection);
+            using (command2)
             {
-                readadddate2.ExecuteNonQuery();
+                command2.ExecuteNonQuery();
             }
 
-            SQLiteCommand readadddate3 = new SQLiteCommand(sql_3, dbConnection);
-            using (readadddate3)
+            SQLiteCommand command3 = new SQLiteCommand(sql_3, dbConnection);
+            using (command3)
             {
-                readadddate3.ExecuteNonQuery();
+                command3.ExecuteNonQuery();
             }
 
             try
@@ -1462,16 +1460,16 @@ namespace HelperDLL
                 success = false;
             }
 
-            SQLiteCommand readadddate4 = new SQLiteCommand(sql_4, dbConnection);
-            using (readadddate4)
+            SQLiteCommand command4 = new SQLiteCommand(sql_4, dbConnection);
+            using (command4)
             {
-                readadddate4.ExecuteNonQuery();
+                command4.ExecuteNonQuery();
             }
 
-            SQLiteCommand readadddate5 = new SQLiteCommand(sql_6, dbConnection);
-            using (readadddate5)
+            SQLiteCommand command5 = new SQLiteCommand(sql_5, dbConnection);
+            using (command5)
             {
-                readadddate5.ExecuteNonQuery();
+                command5.ExecuteNonQuery();
             }
             return success;
         }
