@@ -131,22 +131,19 @@ namespace HelperDLL
                 string setString = null;
                 string getString = null;
                 string cmdstr = null;
-                ushort tmp;
-                int pos, cmdvalue;
+                ushort cmdcode;
+                int pos;
                 StructHelper.CmdTable cmdpattern;
 
                 // A zero word ends the program, since no command code is zero in the table read
                 // here; the save side writes a single zero after the last filled row for the same
                 // reason.
-                tmp = MultiControlData[readindex++];
-                if (tmp == 0) break;
-                
-
-                cmdvalue = tmp;
+                cmdcode = MultiControlData[readindex++];
+                if (cmdcode == 0) break;
 
                 // FindIndex returns -1 for a code that is not in CmdList, and the indexer then
                 // throws; every code read must be in the table.
-                pos = CmdList.FindIndex(M => M.code == cmdvalue);
+                pos = CmdList.FindIndex(M => M.code == cmdcode);
                 cmdpattern = CmdList[pos];
                 cmdstr = (languages == 0) ? cmdpattern.cmdstring : cmdpattern.cmdstring_en;
 
@@ -250,34 +247,34 @@ namespace HelperDLL
             MCdataUpdate(DGV);
         }
         /*用指令读取对应的字库中的相关地址 */
-        public static ushort GetMulitRelevantAddress(string CommendString)
+        public static ushort GetMulitRelevantAddress(string CommandString)
         {
             ushort Address = 0x0000;
 
-            if ((CommendString == "绝对位置") || (CommendString == "相对位置") || (CommendString == "设定位置") ||
-                (CommendString == "Absolute run") || (CommendString == "Relative run") || (CommendString == "Set position")) Address = 0x0139;
-            else if ((CommendString == "原点偏移量") || (CommendString == "Set HM offset")) Address = 0x0137;
-            else if ((CommendString == "到位脉冲宽度") || (CommendString == "Set in-position range")) Address = 0x013b;
+            if ((CommandString == "绝对位置") || (CommandString == "相对位置") || (CommandString == "设定位置") ||
+                (CommandString == "Absolute run") || (CommandString == "Relative run") || (CommandString == "Set position")) Address = 0x0139;
+            else if ((CommandString == "原点偏移量") || (CommandString == "Set HM offset")) Address = 0x0137;
+            else if ((CommandString == "到位脉冲宽度") || (CommandString == "Set in-position range")) Address = 0x013b;
 
-            else if ((CommendString == "设置启动速度") || (CommendString == "Set start velocity")) Address = 0x012d;
-            else if ((CommendString == "设置停止速度") || (CommendString == "Set stop velocity")) Address = 0x012e;
+            else if ((CommandString == "设置启动速度") || (CommandString == "Set start velocity")) Address = 0x012d;
+            else if ((CommandString == "设置停止速度") || (CommandString == "Set stop velocity")) Address = 0x012e;
 
-            else if ((CommendString == "设置位置速度") || (CommendString == "Set pos.velocity")) Address = 0x0132;
-            else if ((CommendString == "定速运行") || (CommendString == "Velocity run") ||
-                     (CommendString == "速度运行") || (CommendString == "PV_T")) Address = 0x0133;
+            else if ((CommandString == "设置位置速度") || (CommandString == "Set pos.velocity")) Address = 0x0132;
+            else if ((CommandString == "定速运行") || (CommandString == "Velocity run") ||
+                     (CommandString == "速度运行") || (CommandString == "PV_T")) Address = 0x0133;
 
-            else if ((CommendString == "设置加速度") || (CommendString == "Set acceleration")) Address = 0x012f;
-            else if ((CommendString == "设置减速度") || (CommendString == "Set deceleration")) Address = 0x0130;
+            else if ((CommandString == "设置加速度") || (CommandString == "Set acceleration")) Address = 0x012f;
+            else if ((CommandString == "设置减速度") || (CommandString == "Set deceleration")) Address = 0x0130;
 
-            else if ((CommendString == "正向推力设定") || (CommendString == "Set forward torque") ||
-                     (CommendString == "反向推力设定") || (CommendString == "Set backward torque") ||
-                     (CommendString == "推力设定") || (CommendString == "Target torque")) Address = 0x011b;
+            else if ((CommandString == "正向推力设定") || (CommandString == "Set forward torque") ||
+                     (CommandString == "反向推力设定") || (CommandString == "Set backward torque") ||
+                     (CommandString == "推力设定") || (CommandString == "Target torque")) Address = 0x011b;
 
-            else if ((CommendString == "设定控制模式") || (CommendString == "Set control mode")) Address = 0x0128;
-            else if ((CommendString == "返回原点") || (CommendString == "Homing run")) Address = 0x0131;
-            else if ((CommendString == "回原点速度") || (CommendString == "Set HM.approach velocity")) Address = 0x0135;
-            else if ((CommendString == "原点接近速度") || (CommendString == "Set HM.creep velocity")) Address = 0x0136;
-            else if ((CommendString == "通用端口输出") || (CommendString == "Set controllable output")) Address = 0x01ae;
+            else if ((CommandString == "设定控制模式") || (CommandString == "Set control mode")) Address = 0x0128;
+            else if ((CommandString == "返回原点") || (CommandString == "Homing run")) Address = 0x0131;
+            else if ((CommandString == "回原点速度") || (CommandString == "Set HM.approach velocity")) Address = 0x0135;
+            else if ((CommandString == "原点接近速度") || (CommandString == "Set HM.creep velocity")) Address = 0x0136;
+            else if ((CommandString == "通用端口输出") || (CommandString == "Set controllable output")) Address = 0x01ae;
 
             return Address;
         }
@@ -294,7 +291,7 @@ namespace HelperDLL
             ushort htemp_1 = 0;
             ushort htemp_2 = 0;
 
-            int nRow, nDigNum, nDigNum1;
+            int nDigNum;
             int nErrRow = 0;
             int indexdata = 0; //指向data数据
 
@@ -421,7 +418,7 @@ namespace HelperDLL
                     }
 
                     data[indexdata] = cmdnum; indexdata++;
-                    htemp_0 = (ushort)nVal;
+                    htemp_0 = nVal;
 
                     data[indexdata] = htemp_0; indexdata++;
                 }
@@ -441,7 +438,7 @@ namespace HelperDLL
                     }
 
                     data[indexdata] = cmdnum; indexdata++;
-                    htemp_0 = (ushort)nVal;
+                    htemp_0 = nVal;
 
                     data[indexdata] = htemp_0; indexdata++;
                 }
@@ -461,7 +458,7 @@ namespace HelperDLL
                     }
 
                     data[indexdata] = cmdnum; indexdata++;
-                    htemp_0 = (ushort)nVal;
+                    htemp_0 = nVal;
 
                     data[indexdata] = htemp_0; indexdata++;
                 }
@@ -482,7 +479,7 @@ namespace HelperDLL
                     }
 
                     data[indexdata] = cmdnum; indexdata++;
-                    htemp_0 = (ushort)nVal;
+                    htemp_0 = nVal;
 
                     data[indexdata] = htemp_0; indexdata++;
                 }
@@ -501,7 +498,7 @@ namespace HelperDLL
                     }
                     catch
                     {
-                        nErrRow = 1; int nVal = 0;
+                        nErrRow = 1;
                         htemp_2 = htemp_1 = htemp_0 = 0;
                     }
                     data[indexdata] = cmdnum; indexdata++;
@@ -525,7 +522,7 @@ namespace HelperDLL
                     }
                     catch
                     {
-                        nErrRow = 1; int nVal = 0;
+                        nErrRow = 1;
                         htemp_2 = htemp_1 = htemp_0 = 0;
                     }
                     data[indexdata] = cmdnum; indexdata++;
@@ -627,15 +624,15 @@ namespace HelperDLL
                     string dest = DGV.Rows[i].Cells[3].Value.ToString();
                     try
                     {
-                        htemp_0 = (ushort)System.Convert.ToUInt16(src);
+                        htemp_0 = System.Convert.ToUInt16(src);
                         htemp_1 = (ushort)System.Convert.ToInt16(dest);
                         // This command is checked against two other commands' ranges: the low byte
                         // of the first word against the homing-run range, and the second word
                         // against the approach-velocity range.
-                        ushort cmdnum0 = GetMulitRelevantAddress("返回原点");
-                        ushort cmdnum1 = GetMulitRelevantAddress("回原点速度");
-                        long[] range0 = GetAddressRange(cmdnum0);
-                        long[] range1 = GetAddressRange(cmdnum1);
+                        ushort memAddress0 = GetMulitRelevantAddress("返回原点");
+                        ushort memAddress1 = GetMulitRelevantAddress("回原点速度");
+                        long[] range0 = GetAddressRange(memAddress0);
+                        long[] range1 = GetAddressRange(memAddress1);
                         if (range0 != null) if ((htemp_0 & 0xff) < range0[0] || (htemp_0 & 0xff) > range0[1]) nErrRow = 1;
                         if (range1 != null) if (htemp_1 < range1[0] || htemp_1 > range1[1]) nErrRow = 1;
                     }
