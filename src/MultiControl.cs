@@ -715,10 +715,9 @@ namespace HelperDLL
                     int nVal1_1 = ((nVal1 >> 14) & 0x3);
                     int nVal2_1 = ((nVal1 >> 12) & 0x3);
                     int nVal1_2 = (nVal1 & 0xFFF);
-                    int nVal2_2 = nVal2;
                     // ACC indices must be 0..4. A literal source has no limit, but a pointer
                     // source must not be negative.
-                    if (((nVal1_1 == 1) && (nVal1_2 < 0 || nVal1_2 > 4)) || (nVal1_1 == 2) && (nVal1_2 < 0) || ((nVal2_1 == 1) && (nVal2_2 < 0 || nVal2_2 > 4)) || (nVal2_1 == 2) && (nVal2_2 < 0) || ((nVal1_1 < 1) || (nVal1_1 > 2)) || (nVal2_1 < 0) || (nVal2_1 > 2)) //计算限制范围
+                    if (((nVal1_1 == 1) && (nVal1_2 < 0 || nVal1_2 > 4)) || (nVal1_1 == 2) && (nVal1_2 < 0) || ((nVal2_1 == 1) && (nVal2 < 0 || nVal2 > 4)) || (nVal2_1 == 2) && (nVal2 < 0) || ((nVal1_1 < 1) || (nVal1_1 > 2)) || (nVal2_1 < 0) || (nVal2_1 > 2)) //计算限制范围
                     {
                         state = 1; //ERROR
                     }
@@ -740,7 +739,7 @@ namespace HelperDLL
                         }
                         // Argument {0} is the source value and {1} the target index; for example
                         // first value 0x4002 with second value 7 gives "ACC[2] = 7".
-                        value = string.Format(value, nVal2_2, nVal1_2);
+                        value = string.Format(value, nVal2, nVal1_2);
                     }
                 }
             }
@@ -761,8 +760,7 @@ namespace HelperDLL
                     int nVal1_1 = ((nVal1 >> 14) & 0x3);
                     int nVal2_1 = ((nVal1 >> 12) & 0x3);
                     int nVal1_2 = (nVal1 & 0xFFF);
-                    int nVal2_2 = nVal2;
-                    if (((nVal1_1 == 1) && (nVal1_2 < 0 || nVal1_2 > 4)) || (nVal1_1 == 2) && (nVal1_2 < 0) || ((nVal2_1 == 1) && (nVal2_2 < 0 || nVal2_2 > 4)) || (nVal2_1 == 2) && (nVal2_2 < 0) || ((nVal1_1 < 1) || (nVal1_1 > 2)) || (nVal2_1 < 0) || (nVal2_1 > 2))
+                    if (((nVal1_1 == 1) && (nVal1_2 < 0 || nVal1_2 > 4)) || (nVal1_1 == 2) && (nVal1_2 < 0) || ((nVal2_1 == 1) && (nVal2 < 0 || nVal2 > 4)) || (nVal2_1 == 2) && (nVal2 < 0) || ((nVal1_1 < 1) || (nVal1_1 > 2)) || (nVal2_1 < 0) || (nVal2_1 > 2))
                     {
                         state = 1; //ERROR
                     }
@@ -782,7 +780,7 @@ namespace HelperDLL
                         {
                             value += "*{0}";
                         }
-                        value = string.Format(value, nVal2_2, nVal1_2);
+                        value = string.Format(value, nVal2, nVal1_2);
                     }
                 }
             }
@@ -842,8 +840,7 @@ namespace HelperDLL
                     int nPinNum = (nVal1 >> 10) & 0x07;//ACC寄存器变量编号
                     int cmdib8_9 = (nVal1 >> 8) & 0x03;//设置赋值类型
                     int cmdOption = nVal1 & 0xff;//寄存器选择
-                    int nVal1_2 = nVal2;
-                    if (((nPinNum < 0) || (nPinNum > 4)) || ((cmdib8_9 < 0) || (cmdib8_9 > 2)) || (cmdOption < 0 || cmdOption >= lm.Length) || ((cmdib8_9 == 1) && (nVal1_2 < 0 || nVal1_2 > 4)) || ((cmdib8_9 == 2) && (nVal1_2 < 0)))
+                    if (((nPinNum < 0) || (nPinNum > 4)) || ((cmdib8_9 < 0) || (cmdib8_9 > 2)) || (cmdOption < 0 || cmdOption >= lm.Length) || ((cmdib8_9 == 1) && (nVal2 < 0 || nVal2 > 4)) || ((cmdib8_9 == 2) && (nVal2 < 0)))
                     {
                         state = 1; //ERROR
                     }
@@ -862,7 +859,7 @@ namespace HelperDLL
                         {
                             value += " *{1}";
                         }
-                        value = string.Format(value, nPinNum, nVal1_2);
+                        value = string.Format(value, nPinNum, nVal2);
                     }
                 }
             }
@@ -885,8 +882,7 @@ namespace HelperDLL
                     int cmdio4 = (nVal1 >> 4 & 1);//等待完成标志
                     int cmdio2_3 = (nVal1 >> 2 & 3);//绝对相对赋值类型
                     int cmdio0_1 = nVal1 & 3;//设置赋值类型
-                    int nVal2_1 = nVal2;
-                    if (((cmdio4 < 0) || (cmdio4 > 1)) || ((cmdio2_3 < 0) || (cmdio2_3 > 1)) || (cmdio0_1 < 0 || cmdio0_1 > 2) || ((cmdio0_1 == 1) && (nVal2_1 < 0 || nVal2_1 > 4)) || ((cmdio0_1 == 2) && (nVal2_1 < 0)))
+                    if (((cmdio4 < 0) || (cmdio4 > 1)) || ((cmdio2_3 < 0) || (cmdio2_3 > 1)) || (cmdio0_1 < 0 || cmdio0_1 > 2) || ((cmdio0_1 == 1) && (nVal2 < 0 || nVal2 > 4)) || ((cmdio0_1 == 2) && (nVal2 < 0)))
                     {
                         state = 1; //ERROR
                     }
@@ -928,10 +924,9 @@ namespace HelperDLL
                     ushort VelocityAddress = GetMulitRelevantAddress("定速运行");
                     long[] VelocityRange = GetAddressRange(VelocityAddress);
                     int cmdio1 = nVal1;//设置赋值类型
-                    int nVal2_1 = nVal2;
                     // A literal velocity must lie in the "Velocity run" address range. That range
                     // is indexed without a null check, so the table must hold this address.
-                    if (((cmdio1 < 0) || (cmdio1 > 2)) || ((cmdio1 == 0) && (nVal2_1 < VelocityRange[0] || nVal2_1 > VelocityRange[1])) || ((cmdio1 == 1) && (nVal2_1 < 0 || nVal2_1 > 4)) || ((cmdio1 == 2) && (nVal2_1 < 0)))
+                    if (((cmdio1 < 0) || (cmdio1 > 2)) || ((cmdio1 == 0) && (nVal2 < VelocityRange[0] || nVal2 > VelocityRange[1])) || ((cmdio1 == 1) && (nVal2 < 0 || nVal2 > 4)) || ((cmdio1 == 2) && (nVal2 < 0)))
                     {
                         state = 1; //ERROR
                     }
@@ -1034,8 +1029,7 @@ namespace HelperDLL
                     // Only bits 1..0 are checked; the other bits of the first value are ignored
                     // here.
                     int cmdio0_2 = nVal1 & 3;
-                    int nVal2_1 = nVal2;
-                    if (((cmdio0_2 < 0) || (cmdio0_2 > 2)) || ((cmdio0_2 == 1) && (nVal2_1 < 0 || nVal2_1 > 4)) || ((cmdio0_2 == 2) && (nVal2_1 < 0)))
+                    if (((cmdio0_2 < 0) || (cmdio0_2 > 2)) || ((cmdio0_2 == 1) && (nVal2 < 0 || nVal2 > 4)) || ((cmdio0_2 == 2) && (nVal2 < 0)))
                     {
                         state = 1; //ERROR
                     }
@@ -1074,10 +1068,9 @@ namespace HelperDLL
                 {
                     int cmdio2 = nVal1 >> 2 & 1;//等待完成
                     int cmdio0_1 = nVal1 & 3;
-                    int nVal2_1 = nVal2;
                     // The time value must not be negative for any operand type, and it must be
                     // 0..4 when it is an ACC index.
-                    if (((cmdio2 < 0) || (cmdio2 > 1)) || ((cmdio0_1 < 0) || (cmdio0_1 > 2)) || ((cmdio0_1 == 1) && (nVal2_1 < 0 || nVal2_1 > 4)) || (nVal2_1 < 0))
+                    if (((cmdio2 < 0) || (cmdio2 > 1)) || ((cmdio0_1 < 0) || (cmdio0_1 > 2)) || ((cmdio0_1 == 1) && (nVal2 < 0 || nVal2 > 4)) || (nVal2 < 0))
                     {
                         state = 1; //ERROR
                     }
