@@ -837,21 +837,21 @@ namespace HelperDLL
                     // Bits 12..10 give the ACC index (0..4), bits 9..8 the operand type, and bits
                     // 7..0 the operator index into lm; for example 0x0503 with 9 gives "ACC[1] /=
                     // ACC[9]"... which is rejected, since an ACC operand must be 0..4.
-                    int nPinNum = (nVal1 >> 10) & 0x07;//ACC寄存器变量编号
-                    int cmdib8_9 = (nVal1 >> 8) & 0x03;//设置赋值类型
+                    int nAccNum = (nVal1 >> 10) & 0x07;//ACC寄存器变量编号
+                    int cmdio8_9 = (nVal1 >> 8) & 0x03;//设置赋值类型
                     int cmdOption = nVal1 & 0xff;//寄存器选择
-                    if (((nPinNum < 0) || (nPinNum > 4)) || ((cmdib8_9 < 0) || (cmdib8_9 > 2)) || (cmdOption < 0 || cmdOption >= lm.Length) || ((cmdib8_9 == 1) && (nVal2 < 0 || nVal2 > 4)) || ((cmdib8_9 == 2) && (nVal2 < 0)))
+                    if (((nAccNum < 0) || (nAccNum > 4)) || ((cmdio8_9 < 0) || (cmdio8_9 > 2)) || (cmdOption < 0 || cmdOption >= lm.Length) || ((cmdio8_9 == 1) && (nVal2 < 0 || nVal2 > 4)) || ((cmdio8_9 == 2) && (nVal2 < 0)))
                     {
                         state = 1; //ERROR
                     }
                     else
                     {
                         value += "ACC[{0}] " + lm[cmdOption];
-                        if (cmdib8_9 == 0)
+                        if (cmdio8_9 == 0)
                         {
                             value += " {1}";
                         }
-                        else if (cmdib8_9 == 1)
+                        else if (cmdio8_9 == 1)
                         {
                             value += " ACC[{1}]";
                         }
@@ -859,7 +859,7 @@ namespace HelperDLL
                         {
                             value += " *{1}";
                         }
-                        value = string.Format(value, nPinNum, nVal2);
+                        value = string.Format(value, nAccNum, nVal2);
                     }
                 }
             }
